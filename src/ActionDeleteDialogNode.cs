@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class ActionDeleteDialogNode : MonoBehaviour
+{
+    int dialogID;
+
+    GameObject lineLeft;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        dialogID = Parameter.dialogIDCounter;
+
+        lineLeft = GameObject.Find("LineLeft");
+    }
+
+    public void CheckChannelEmpty()
+    {
+        var sumEngagement = 0f;
+        for (int i = 0; i < Parameter.engagement.GetLength(0); i++)
+        {
+            sumEngagement += Parameter.engagement[i, dialogID];
+        }
+        if (sumEngagement == 0) DeleteDialogNode();
+    }
+
+    public void DeleteDialogNode()
+    {
+        gameObject.transform.localPosition = lineLeft.transform.localPosition;
+        gameObject.SetActive(false);
+    }
+}
