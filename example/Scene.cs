@@ -37,7 +37,8 @@ public class Scene : IPunPrefabPool
         var rig = Root("MobileControlRig");
         Child("TouchControl", rig);
         rig.AddComponent<MobileControlRig>();
-        var clown = Root("Clown");
+        var clown = new GameObject("Clown", typeof(RectTransform));
+        clown.SetActive(false);
         Wire(Root("PlayerNodeGenerator").AddComponent<PlayerNodeGenerator>(), "clown", clown);
 
         var canvas = Root("Canvas");
