@@ -21,8 +21,12 @@ public static class Host
   voice N AMP               join                      leave N
   rpc NAME METHOD ARGS...   wait SECONDS              show [NAME]               quit";
 
+    // Typed commands run their frames in real time, as Unity would; tests run them at once.
+    static bool realTime;
+
     public static void Main()
     {
+        realTime = true;
         Scene.Build();
         Console.WriteLine(Usage);
         string line;
@@ -41,7 +45,7 @@ public static class Host
         {
             Console.WriteLine("! " + e.Message);
         }
-        EngineLoop.Step(FrameTime);
+        Frame();
     }
 
     static void Execute(string[] w)
@@ -83,7 +87,7 @@ public static class Host
                 PhotonCloud.ReceiveRpc(Find(w[1]).GetComponent<PhotonView>(), w[2], w.Skip(3).ToArray<object>());
                 break;
             case "wait":
-                for (int i = 1; i < Math.Round(Number(w[1]) / FrameTime); i++) EngineLoop.Step(FrameTime);
+                for (int i = 1; i < Math.Round(Number(w[1]) / FrameTime); i++) Frame();
                 break;
             case "show":
                 if (w.Length > 1) Show.Object(Find(w[1]));
@@ -102,14 +106,20 @@ public static class Host
         var end = Camera.main.WorldToScreenPoint(new Vector3(x, go.transform.position.y, go.transform.position.z));
         Input.mousePosition = start;
         go.SendMessage("OnMouseDown");
-        EngineLoop.Step(FrameTime);
+        Frame();
         for (int i = 1; i <= 25; i++)
         {
             Input.mousePosition = Vector3.Lerp(start, end, i / 25f);
             go.SendMessage("OnMouseDrag");
-            EngineLoop.Step(FrameTime);
+            Frame();
         }
         go.SendMessage("OnMouseUp");
+    }
+
+    static void Frame()
+    {
+        if (realTime) System.Threading.Thread.Sleep((int)(FrameTime * 1000));
+        EngineLoop.Step(FrameTime);
     }
 
     static GameObject Find(string name)

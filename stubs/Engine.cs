@@ -46,11 +46,6 @@ namespace UnityEngine
             return base.GetHashCode();
         }
 
-        public override string ToString()
-        {
-            return name;
-        }
-
         public static void Destroy(Object obj)
         {
             if (obj) obj.OnDestroy();

@@ -250,6 +250,8 @@ public class JobTests : SceneTest
         Assert.Equal("1", Text("Counter", "TagDialog"));
         Do("leave 2", "wait 0.6");
         Assert.Equal("1", Text("Counter", "TagPlayer"));
+        Do("click D_1 left", "click D_1 left", "wait 0.6");
+        Assert.Equal("0", Text("Counter", "TagDialog"));
     }
 
     [Fact]
