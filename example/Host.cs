@@ -39,7 +39,7 @@ public static class Host
         if (words.Length == 0) return;
         try
         {
-            Execute(words);
+            Execute(words, line);
         }
         catch (Exception e)
         {
@@ -48,7 +48,7 @@ public static class Host
         Frame();
     }
 
-    static void Execute(string[] w)
+    static void Execute(string[] w, string line)
     {
         switch (w[0])
         {
@@ -66,7 +66,8 @@ public static class Host
                 Find(w[1]).GetComponent<Button>().onClick.Invoke();
                 break;
             case "type":
-                Find(w[1]).GetComponent<TMP_InputField>().text = string.Join(" ", w.Skip(2));
+                var text = line.Substring(line.IndexOf(w[1]) + w[1].Length);
+                Find(w[1]).GetComponent<TMP_InputField>().text = text.Length > 0 ? text.Substring(1) : "";
                 break;
             case "slide":
                 Find(w[1]).GetComponent<Slider>().value = Number(w[2]);

@@ -28,6 +28,7 @@ public class RuleTests : SceneTest
     {
         InRoom();
         Do("button PlayerNameButton", "type PlayerNameInput  taro   yamada ", "button PlayerNameButton");
+        Assert.Equal(" taro   yamada ", Parameter.playerName[1]);
         Assert.Equal("TY", Text("P_1", "TagCenter"));
         Do("button PlayerNameButton", "type PlayerNameInput ken", "button PlayerNameButton");
         Assert.Equal("K", Text("P_1", "TagCenter"));
