@@ -56,7 +56,7 @@ namespace Photon.Pun
         internal static Player local = new Player(-1);
         internal static Player master;
         internal static bool connected;
-        static int maxPlayers;
+        internal static int maxPlayers;
         static int lastActor;
         static int lastViewID;
         static readonly Queue<Action> pending = new Queue<Action>();
@@ -118,11 +118,6 @@ namespace Photon.Pun
 
         internal static bool HasRoomForMore => room.Count > 0 && room.Count < maxPlayers;
 
-        internal static void Open(int maxPlayerCount)
-        {
-            maxPlayers = maxPlayerCount;
-        }
-
         internal static GameObject Spawn(string prefabName, int ownerActor)
         {
             var go = PhotonNetwork.PrefabPool.Instantiate(prefabName, Vector3.zero, Quaternion.identity);
@@ -181,7 +176,7 @@ namespace Photon.Pun
         public static bool CreateRoom(string roomName, RoomOptions roomOptions)
         {
             if (!PhotonCloud.connected || PhotonCloud.room.Count > 0) return false;
-            PhotonCloud.Open(roomOptions.MaxPlayers);
+            PhotonCloud.maxPlayers = roomOptions.MaxPlayers;
             JoinRoom();
             return true;
         }
