@@ -54,6 +54,8 @@ public static class Host
         {
             case "click":
                 var data = new PointerEventData(UnityEngine.Object.FindObjectOfType<EventSystem>()) { button = w.Length > 2 && w[2] == "right" ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left };
+                Find(w[1]).SendMessage("OnMouseDown");
+                Find(w[1]).SendMessage("OnMouseUp");
                 foreach (var handler in Find(w[1]).GetComponents<IPointerClickHandler>()) handler.OnPointerClick(data);
                 break;
             case "drag":

@@ -9,8 +9,8 @@ public class ActionActivateMicrophone : MonoBehaviourPun
     GameObject playerNode;
     PlayerNodeColorManager playerNodeColorManager;
 
-    // Start is called before the first frame update
-    void Start()
+    // Awake is called when the node is instantiated, right after its ids are registered
+    void Awake()
     {
         dialogID = Parameter.dialogIDCounter;
         playerID = PhotonNetwork.LocalPlayer.ActorNumber;

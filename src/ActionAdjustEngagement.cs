@@ -10,8 +10,8 @@ public class ActionAdjustEngagement : MonoBehaviourPun
     int playerID;
     int dialogID;
 
-    // Start is called before the first frame update
-    void Start()
+    // Awake is called when the node is instantiated, right after its ids are registered
+    void Awake()
     {
         playerID = PhotonNetwork.LocalPlayer.ActorNumber;
         dialogID = Parameter.dialogIDCounter;

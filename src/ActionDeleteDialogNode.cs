@@ -6,8 +6,8 @@ public class ActionDeleteDialogNode : MonoBehaviour
 
     GameObject lineLeft;
 
-    // Start is called before the first frame update
-    void Start()
+    // Awake is called when the node is instantiated, right after its ids are registered
+    void Awake()
     {
         dialogID = Parameter.dialogIDCounter;
 

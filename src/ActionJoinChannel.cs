@@ -12,10 +12,15 @@ public class ActionJoinChannel : MonoBehaviourPun
     int localPlayerID;
     int dialogID;
 
+    // Awake is called when the node is instantiated, right after its ids are registered
+    void Awake()
+    {
+        dialogID = Parameter.dialogIDCounter;
+    }
+
     // Start is called before the first frame update
     void Start()
     {
-        dialogID = Parameter.dialogIDCounter;
         localPlayerID = PhotonNetwork.LocalPlayer.ActorNumber;
 
         dialogNodePositionManager = GetComponent<DialogNodePositionManager>();

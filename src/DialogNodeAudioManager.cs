@@ -10,8 +10,8 @@ public class DialogNodeAudioManager : MonoBehaviourPun
     int playerID;
     int dialogID;
 
-    // Start is called before the first frame update
-    void Start()
+    // Awake is called when the node is instantiated, right after its ids are registered
+    void Awake()
     {
         dialogID = Parameter.dialogIDCounter;
         playerID = PhotonNetwork.LocalPlayer.ActorNumber;

@@ -11,8 +11,8 @@ public class DialogNodeColorManager : MonoBehaviour
     Image innerImage;
     TMP_Text indexLabel;
 
-    // Start is called before the first frame update
-    void Start()
+    // Awake is called when the node is instantiated, right after its ids are registered
+    void Awake()
     {
         image = GetComponent<Image>();
         image.color = Parameter.color[Parameter.dialogIDCounter % Parameter.color.Length];

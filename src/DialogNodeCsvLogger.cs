@@ -11,7 +11,7 @@ public class DialogNodeCsvLogger : MonoBehaviour
     bool wasLogging = false;
     static string sharedLogDirectory;
 
-    void Start()
+    void Awake()
     {
         dialogID = Parameter.dialogIDCounter;
     }
@@ -58,7 +58,7 @@ public class DialogNodeCsvLogger : MonoBehaviour
         {
             header += string.Format(",{0}", i);
         }
-        File.WriteAllText(csvFilePath, header + Environment.NewLine);
+        if (!File.Exists(csvFilePath)) File.WriteAllText(csvFilePath, header + Environment.NewLine);
 
         while (true)
         {
@@ -82,7 +82,7 @@ public class DialogNodeCsvLogger : MonoBehaviour
         {
             header += string.Format(",{0}", i);
         }
-        File.WriteAllText(csvFilePath, header + Environment.NewLine);
+        if (!File.Exists(csvFilePath)) File.WriteAllText(csvFilePath, header + Environment.NewLine);
 
         while (true)
         {

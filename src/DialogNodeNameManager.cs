@@ -11,8 +11,8 @@ public class DialogNodeNameManager : MonoBehaviour
     TMP_Text label;
 
 
-    // Start is called before the first frame update
-    void Start()
+    // Awake is called when the node is instantiated, right after its ids are registered
+    void Awake()
     {
         label = nametag.GetComponent<TextMeshProUGUI>();
 

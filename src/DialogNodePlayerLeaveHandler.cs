@@ -7,8 +7,8 @@ public class DialogNodePlayerLeaveHandler : MonoBehaviourPunCallbacks
     int dialogID;
     ActionDeleteDialogNode actionDeleteDialogNode;
 
-    // Start is called before the first frame update
-    void Start()
+    // Awake is called when the node is instantiated, right after its ids are registered
+    void Awake()
     {
         dialogID = Parameter.dialogIDCounter;
         actionDeleteDialogNode = GetComponent<ActionDeleteDialogNode>();

@@ -25,14 +25,18 @@ public class DialogNodePositionManager : MonoBehaviour
     private float seTimer = 0f;
     private Vector3 lastPosition;
     
+    // Awake is called when the node is instantiated, right after its ids are registered
+    void Awake()
+    {
+        dialogID = Parameter.dialogIDCounter;
+    }
+
     void Start()
     {
         lineParentMT = GameObject.Find("LineMiddleTop");
         lineParentMB = GameObject.Find("LineMiddleBottom");
         lineLeft = GameObject.Find("LineLeft");
         lineRight = GameObject.Find("LineRight");
-
-        dialogID = Parameter.dialogIDCounter;
 
         UpdateNodePosition(false);
         gameObject.transform.position = SpawnNodeInitPosition(dialogID);
@@ -185,6 +189,7 @@ public class DialogNodePositionManager : MonoBehaviour
     private void OnMouseUp()
     {
         CancelInvoke("HoldNode");
+        isHolding = false;
         ReleaseNode();
     }
 

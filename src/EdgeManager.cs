@@ -16,10 +16,15 @@ public class EdgeManager : MonoBehaviour
     private int recordingChannelPrev;
     private int recordingChannelCurr;
 
+    // Awake is called when the node is instantiated, right after its ids are registered
+    void Awake()
+    {
+        dialogID = Parameter.dialogIDCounter;
+    }
+
     void Start()
     {
         dialogNode = transform.parent.gameObject;
-        dialogID = Parameter.dialogIDCounter;
         playerID = transform.GetSiblingIndex();
 
         lr = GetComponent<LineRenderer>();

@@ -131,7 +131,7 @@ public class PlayerNodeAudioManager : MonoBehaviourPun
 
     private float CalcPan(int dialogID)
     {
-        if (dialogNode == false)
+        if (dialogNode == false || dialogNode.name != "D_" + dialogID)
         {
             string dialogNodeName = "D_" + dialogID.ToString();
             dialogNode = GameObject.Find(dialogNodeName);

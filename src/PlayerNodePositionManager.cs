@@ -88,6 +88,7 @@ public class PlayerNodePositionManager : MonoBehaviourPun
         // Save the distance between object and Mouse.
         screenPoint = Camera.main.WorldToScreenPoint(transform.position);
         offset = transform.position - Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenPoint.z));
+        lastPosition = transform.position;
 
         if (isHolding)
         {
@@ -147,6 +148,7 @@ public class PlayerNodePositionManager : MonoBehaviourPun
     private void OnMouseUp()
     {
         CancelInvoke("HoldNode");
+        isHolding = false;
         ReleaseNode();
     }
     

@@ -108,6 +108,7 @@ public class SystemChannelIndicatorManager : MonoBehaviourPunCallbacks
     {
         image.color = Color.white;
         label.text = "-";
+        label.color = Color.black;
         innerImage.color = Color.white;
     }
 

@@ -66,6 +66,8 @@ public class JobTests : SceneTest
         Do("drag P_1 99");
         Assert.Equal(8f, Find("P_1").transform.position.x);
 
+        // A short click first does not stop the next long press from holding
+        Do("click P_1 left", "wait 0.5");
         Input.mousePosition = Find("P_1").transform.position;
         Find("P_1").SendMessage("OnMouseDown");
         Do("wait 0.4");
@@ -88,6 +90,14 @@ public class JobTests : SceneTest
         Assert.False(Parameter.isSecretChannel[1]);
         Assert.Equal(0.25f, Parameter.engagement[1, 1]);
         Assert.Equal(1, Parameter.interestChannel[1]);
+
+        // Two requests handled in one frame: each node keeps the id registered for it
+        Do("join", "wait 0.1");
+        PhotonCloud.ReceiveRpc(Find("P_3").GetComponent<PhotonView>(), "RequestGenerateDialogNode", 2, 3, false);
+        PhotonCloud.ReceiveRpc(Find("P_2").GetComponent<PhotonView>(), "RequestGenerateDialogNode", 3, 2, false);
+        Do("wait 0.1");
+        Assert.Equal("2", Text("D_2", "IndexTag"));
+        Assert.Equal((Color)Parameter.color[3], Find("D_3").GetComponent<Image>().color);
     }
 
     [Fact]
@@ -146,6 +156,10 @@ public class JobTests : SceneTest
         Do("drag D_1 6");
         Assert.Equal(1f - 0.999f * 6f / 8f, Parameter.engagement[1, 1], 4);
         Assert.Equal(1, Parameter.interestChannel[1]);
+
+        // After a short click, a long press without moving still holds and releases, with the SE volume now set
+        Do("click D_1 left", "slide SliderVolumeSE 0.5", "wait 0.5", "drag D_1 6");
+        Assert.Equal(0.5f, Get<AudioSource>("D_1").volume);
     }
 
     [Fact]
@@ -186,6 +200,10 @@ public class JobTests : SceneTest
         Assert.True(Child("P_2", "PointerDown").activeSelf);
         Do("drag D_1 0.4");
         Assert.Equal(0.05f, voice.panStereo, 4);
+
+        // They switch to another channel I am in: the pan follows that channel's node
+        Do("click P_2 left", "click P_2 left", "wait 0.1", "drag D_2 5", "rpc D_2 ActivateDeactivate 2 2", "wait 0.1");
+        Assert.Equal(1f, voice.panStereo);
     }
 
     [Fact]
@@ -223,6 +241,8 @@ public class JobTests : SceneTest
         Do("click CsvLoggingButton left", "wait 2");
         Assert.Equal(Color.black, Get<Image>("CsvLoggingButton").color);
         Assert.Equal(5, File.ReadAllLines(Path.Combine(folder, "engagement_dialog_1.csv")).Length);
+        Do("click CsvLoggingButton left", "wait 0.5");
+        Assert.Equal(6, File.ReadAllLines(Path.Combine(folder, "engagement_dialog_1.csv")).Length);
     }
 
     [Fact]

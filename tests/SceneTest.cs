@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using TMPro;
@@ -7,7 +8,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts from a fresh scene and Parameter's statics as they were at load, as a new start of the program would.
+// Each test starts from a fresh scene, Parameter's statics as they were at load and no CSV log folder, as a new start of the program would.
 public abstract class SceneTest
 {
     static readonly (FieldInfo, object)[] initial = typeof(Parameter).GetFields(BindingFlags.Public | BindingFlags.Static)
@@ -16,6 +17,9 @@ public abstract class SceneTest
     protected SceneTest()
     {
         foreach (var (field, value) in initial) field.SetValue(null, value is Array a ? a.Clone() : value);
+        var logs = typeof(DialogNodeCsvLogger).GetField("sharedLogDirectory", BindingFlags.NonPublic | BindingFlags.Static);
+        if (logs.GetValue(null) is string folder) Directory.Delete(folder, true);
+        logs.SetValue(null, null);
         Scene.Build();
     }
 
