@@ -87,7 +87,7 @@ public class EdgeManager : MonoBehaviour
                 MakeOpaque();
             }else 
             {
-                MakemakeTransparent();
+                MakeTransparent();
             }
 
             recordingChannelPrev = recordingChannelCurr;
@@ -108,7 +108,7 @@ public class EdgeManager : MonoBehaviour
         lr.SetPosition(1, playerNode.transform.position);
     }
 
-    private void MakemakeTransparent()
+    private void MakeTransparent()
     {
         lr.material.SetFloat("_Alpha", 0.3f);
         lr.material.SetFloat("_SpeedX", -0.5f);
